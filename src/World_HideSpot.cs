@@ -44,10 +44,10 @@ public class World_HideSpot : MonoBehaviour
 					pA.CanControl = false;
 					Occupied = true;
 				}
-				else
+				else if(Occupied)
 				{
-					// Any E press nearby that does not start hiding restores the player to the
-					// position saved when hiding began.
+					// E nearby while the player hides here restores the player to the position
+					// saved when hiding began.
 					pA.Hiding = false;
 					PlayerObject.gameObject.GetComponent<Collider>().enabled = true;
 					pA.PlayerGraphicObject.gameObject.GetComponent<Renderer>().enabled = true;
