@@ -60,14 +60,15 @@ public static class Scenes
         gameMap.Material_Transparent = new Material();
         gameMap.Material_Floor = new Material();
         gameMap.Material_Shadow = new Material();
+        // Only 1x1 props without jitter have colliders, so none stands in front of a door.
         gameMap.Props = new[]
         {
-            new Prop { Tex = Art(), Col = true, Size = new Vector2(2, 1), Scale = new Vector2(0.9f, 0.9f), Height = 0.5f },
+            new Prop { Tex = Art(), Size = new Vector2(2, 1), Scale = new Vector2(0.9f, 0.9f), Height = 0.3f },
             new Prop { Tex = Art(), Col = true, Size = new Vector2(1, 1), Scale = new Vector2(0.8f, 0.8f), Height = 0.5f, Lootable = true },
             new Prop { Tex = Art(), Col = true, Size = new Vector2(1, 1), Scale = new Vector2(0.9f, 0.9f), Height = 1, HideSpot = true },
-            new Prop { Tex = Art(), Col = false, Size = new Vector2(1, 1), Scale = new Vector2(0.6f, 0.6f), Height = 0.3f, ExtraRotation = true },
-            new Prop { Tex = Art(), Col = true, Size = new Vector2(2, 1), Scale = new Vector2(0.9f, 0.5f), Height = 0.8f },
-            new Prop { Tex = Art(), Col = true, Size = new Vector2(1, 1), Scale = new Vector2(0.5f, 0.5f), Height = 0.5f, ExtraPosition = true },
+            new Prop { Tex = Art(), Col = true, Size = new Vector2(1, 1), Scale = new Vector2(0.6f, 0.6f), Height = 0.5f, ExtraRotation = true },
+            new Prop { Tex = Art(), Size = new Vector2(2, 1), Scale = new Vector2(0.9f, 0.5f), Height = 0.5f },
+            new Prop { Tex = Art(), Size = new Vector2(1, 1), Scale = new Vector2(0.5f, 0.5f), Height = 0.5f, ExtraPosition = true },
         };
         gameMap.Debris = new[]
         {

@@ -80,7 +80,8 @@ namespace UnityEngine
             Vector3 axis = Cross(a, b);
             if (axis.magnitude < 1e-6f)
             {
-                axis = Math.Abs(a.y) < 0.9f ? Cross(a, new Vector3(0, 1, 0)) : Cross(a, new Vector3(1, 0, 0));
+                // Opposite directions: turn about the up axis, as far as it is square to them.
+                axis = Math.Abs(a.y) < 0.9f ? new Vector3(0, 1, 0) - a * a.y : new Vector3(1, 0, 0);
             }
             return Quaternion.AngleAxis(maxRadiansDelta * Mathf.Rad2Deg, axis) * a * length;
         }
