@@ -1,6 +1,7 @@
 // The example: does the engine's part on the stand-in. Loads a scene, reads typed commands one a
 // line, runs frames, and prints a status line after each command (see README).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -67,7 +68,7 @@ public static class Program
             typeof(MenuButtons).GetMethod("Button_MainMenu_" + words[1]).Invoke(menu, null);
             return Frames(1, output);
         }
-        KeyCode[] keys = new KeyCode[0];
+        List<KeyCode> keys = new List<KeyCode>();
         foreach (string name in words[0].Split('+'))
         {
             if (!Enum.TryParse(name, out KeyCode key) || !Enum.IsDefined(key))
@@ -75,9 +76,9 @@ public static class Program
                 output.WriteLine("unknown command: " + line);
                 return true;
             }
-            keys = keys.Append(key).ToArray();
+            keys.Add(key);
         }
-        EngineHost.HoldKeys(keys);
+        EngineHost.HoldKeys(keys.ToArray());
         bool going = Frames(count, null);
         EngineHost.HoldKeys();
         return going && Frames(1, output);
@@ -116,10 +117,9 @@ public static class Program
     }
 
     /// <summary>The main camera's view, one character a world unit: top row +x, leftmost column +z;
-    /// earlier in Marks wins a cell.</summary>
+    /// the mark of lower Rank wins a cell.</summary>
     public static string View()
     {
-        const string Marks = "@Ex#+/!LHpcd.:";
         Camera camera = Camera.main;
         int half = (int)Math.Round(camera.orthographicSize), rows = 2 * half + 1, columns = (int)Math.Round(rows * 16 / 9.0);
         int top = Tile(camera.transform.position.x) + half, left = Tile(camera.transform.position.z) + columns / 2;
@@ -127,11 +127,15 @@ public static class Program
         GameObject[] shadows = EngineHost.Objects.Where(o => o.name == "Shadow" && Active(o) && o.GetComponent<Renderer>().enabled).ToArray();
         foreach (GameObject o in EngineHost.Objects)
         {
+            Renderer renderer = o.GetComponent<Renderer>();
             Vector3 p = o.transform.position;
             int row = top - Tile(p.x), column = left - Tile(p.z);
+            if (!renderer || !renderer.enabled || !Active(o) || row < 0 || row >= rows || column < 0 || column >= columns)
+            {
+                continue;
+            }
             char mark = Mark(o, shadows);
-            if (mark != ' ' && Active(o) && o.GetComponent<Renderer>().enabled && row >= 0 && row < rows && column >= 0 && column < columns &&
-                (screen[row, column] == '\0' || Marks.IndexOf(char.ToLower(mark) == 'c' ? 'c' : mark) < Marks.IndexOf(char.ToLower(screen[row, column]) == 'c' ? 'c' : screen[row, column])))
+            if (mark != ' ' && (screen[row, column] == '\0' || Rank(mark) < Rank(screen[row, column])))
             {
                 screen[row, column] = mark;
             }
@@ -159,12 +163,14 @@ public static class Program
             case "Door": return o.GetComponent<Collider>().enabled ? '+' : '/';
             case "LightSwitch": return '!';
             case "Prop": return o.GetComponent<World_Lootable>() ? 'L' : o.GetComponent<World_HideSpot>() ? 'H' : 'p';
-            case "Security Camera": return o.GetComponent<Renderer>().material.color.b == 1 && o.GetComponent<Renderer>().material.color.r == 0 ? 'C' : 'c';
+            case "Security Camera": return o.GetComponent<Renderer>().material.color.Equals(Color.blue) ? 'C' : 'c';
             case "Debris": return 'd';
             case "Floor": return shadows.Any(s => Math.Abs(p.x - s.transform.position.x) < s.transform.localScale.x / 2 && Math.Abs(p.z - s.transform.position.z) < s.transform.localScale.z / 2) ? ':' : '.';
             default: return ' ';
         }
     }
+
+    static int Rank(char mark) => "@Ex#+/!LHpcd.:".IndexOf(mark == 'C' ? 'c' : mark);
 
     static int Tile(float v) => (int)Math.Floor(v + 0.5f);
 
