@@ -79,28 +79,28 @@ public static class Program
             keys.Add(key);
         }
         EngineHost.HoldKeys(keys.ToArray());
-        bool going = Frames(count, null);
+        bool going = Frames(count, output, false);
         EngineHost.HoldKeys();
         return going && Frames(1, output);
     }
 
-    /// <summary>Plays n frames, then prints the status line, or quit if the game quit.</summary>
-    static bool Frames(int n, TextWriter output)
+    /// <summary>Plays n frames, then prints the status line, or quit once the game has quit.</summary>
+    static bool Frames(int n, TextWriter output, bool status = true)
     {
-        for (int i = 0; i <= n; i++)
+        for (int i = 0; !EngineHost.QuitCalled; i++)
         {
-            if (EngineHost.QuitCalled)
+            if (i == n)
             {
-                (output ?? Console.Out).WriteLine("quit");
-                return false;
+                if (status)
+                {
+                    output.WriteLine(Status());
+                }
+                return true;
             }
-            if (i < n)
-            {
-                EngineHost.Frame();
-            }
+            EngineHost.Frame();
         }
-        output?.WriteLine(Status());
-        return true;
+        output.WriteLine("quit");
+        return false;
     }
 
     public static string Status()
