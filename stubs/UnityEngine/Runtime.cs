@@ -91,8 +91,15 @@ namespace UnityEngine
         /// <summary>Scenes take build indices in the order they are registered.</summary>
         public static void RegisterScene(string name, Action build)
         {
-            scenes.RemoveAll(s => s.name == name);
-            scenes.Add((name, build));
+            int index = scenes.FindIndex(s => s.name == name);
+            if (index < 0)
+            {
+                scenes.Add((name, build));
+            }
+            else
+            {
+                scenes[index] = (name, build);
+            }
         }
 
         /// <summary>Loads a scene now, with no keys held and the Quit flag down.</summary>
