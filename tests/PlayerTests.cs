@@ -68,10 +68,7 @@ public class PlayerTests
     [Fact]
     public void LookAroundIsNotEnteredWhileHiding()
     {
-        Play.Load("GAME", 3);
-        Play.Run("wait 60");
-        World_HideSpot spot = Play.All<World_HideSpot>()[0];
-        Play.Player.position = spot.transform.position + new Vector3(0.7f, 0, 0);
+        WorldTests.BesideAHideSpot();
         Play.Run("E", "LeftShift 5");
         Assert.True(Play.Actions.Hiding);
         Assert.False(Play.Actions.CameraLookAround);

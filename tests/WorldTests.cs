@@ -92,14 +92,21 @@ public class WorldTests
         }
     }
 
-    [Fact]
-    public void EHidesThePlayerInASpotAndEAgainBringsItBack()
+    /// <summary>A GAME level a second in, with the player put beside its first hiding place.</summary>
+    internal static World_HideSpot BesideAHideSpot()
     {
         Play.Load("GAME", 3);
         Play.Run("wait 60");
         World_HideSpot spot = Play.All<World_HideSpot>()[0];
-        Vector3 standing = spot.transform.position + new Vector3(0.7f, 0.9f - spot.transform.position.y, 0);
-        Play.Player.position = standing;
+        Play.Player.position = spot.transform.position + new Vector3(0.7f, 0.9f - spot.transform.position.y, 0);
+        return spot;
+    }
+
+    [Fact]
+    public void EHidesThePlayerInASpotAndEAgainBringsItBack()
+    {
+        World_HideSpot spot = BesideAHideSpot();
+        Vector3 standing = Play.Player.position;
         Play.Run("E");
         Assert.True(spot.Occupied);
         Assert.False(Play.Find("Player").GetComponent<Collider>().enabled);
@@ -115,11 +122,8 @@ public class WorldTests
     [Fact]
     public void EBesideASpotWithoutControlLeavesThePlayerWhereItIs()
     {
-        Play.Load("GAME", 3);
-        Play.Run("wait 60");
-        World_HideSpot spot = Play.All<World_HideSpot>()[0];
-        Vector3 standing = spot.transform.position + new Vector3(0.7f, 0.9f - spot.transform.position.y, 0);
-        Play.Player.position = standing;
+        World_HideSpot spot = BesideAHideSpot();
+        Vector3 standing = Play.Player.position;
         EngineHost.HoldKeys(KeyCode.LeftShift, KeyCode.E);
         EngineHost.Frame();
         EngineHost.HoldKeys(KeyCode.LeftShift);
