@@ -120,29 +120,25 @@ namespace UnityEngine
         /// inside.</summary>
         static float Entry(Vector3 o, Vector3 d, Vector3 min, Vector3 max)
         {
+            bool inside = o.x >= min.x && o.x <= max.x && o.y >= min.y && o.y <= max.y && o.z >= min.z && o.z <= max.z;
             float near = 0, far = float.MaxValue;
-            float[] origin = { o.x, o.y, o.z }, dir = { d.x, d.y, d.z }, low = { min.x, min.y, min.z }, high = { max.x, max.y, max.z };
-            bool inside = true;
-            for (int i = 0; i < 3; i++)
+            bool crosses = Slab(o.x, d.x, min.x, max.x, ref near, ref far) && Slab(o.y, d.y, min.y, max.y, ref near, ref far) &&
+                Slab(o.z, d.z, min.z, max.z, ref near, ref far);
+            return crosses && !inside ? near : -1;
+        }
+
+        /// <summary>Narrows the ray's span inside the box to its span between one axis' faces; false
+        /// once that span is empty.</summary>
+        static bool Slab(float origin, float direction, float low, float high, ref float near, ref float far)
+        {
+            if (Math.Abs(direction) < 1e-9f)
             {
-                inside &= origin[i] >= low[i] && origin[i] <= high[i];
-                if (Math.Abs(dir[i]) < 1e-9f)
-                {
-                    if (origin[i] < low[i] || origin[i] > high[i])
-                    {
-                        return -1;
-                    }
-                    continue;
-                }
-                float t1 = (low[i] - origin[i]) / dir[i], t2 = (high[i] - origin[i]) / dir[i];
-                near = Math.Max(near, Math.Min(t1, t2));
-                far = Math.Min(far, Math.Max(t1, t2));
-                if (near > far)
-                {
-                    return -1;
-                }
+                return origin >= low && origin <= high;
             }
-            return inside ? -1 : near;
+            float t1 = (low - origin) / direction, t2 = (high - origin) / direction;
+            near = Math.Max(near, Math.Min(t1, t2));
+            far = Math.Min(far, Math.Max(t1, t2));
+            return near <= far;
         }
 
         public static void IgnoreCollision(Collider collider1, Collider collider2)
