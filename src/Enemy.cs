@@ -443,9 +443,9 @@ public class Enemy : MonoBehaviour
         }
 
         
-        // The kill only lands if line of sight still holds after the delay; otherwise the guard
-        // becomes alarmed.
-        if (Physics.Linecast(transform.position, PlayerObject.transform.position, out hit))
+        // The kill only lands if the guard still lives and line of sight still holds after the
+        // delay; otherwise a living guard becomes alarmed.
+        if (Alive && Physics.Linecast(transform.position, PlayerObject.transform.position, out hit))
         {
             if (hit.collider.gameObject.tag == "Player")
             {

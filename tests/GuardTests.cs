@@ -69,6 +69,19 @@ public class GuardTests
     }
 
     [Fact]
+    public void AGuardTakenDownBeforeItsKillDelayEndsDoesNotKill()
+    {
+        Enemy guard = GuardInRoomZero();
+        Play.Player.position = guard.transform.position + new Vector3(3, 0, 0);
+        Play.Run("wait 1");
+        Assert.True(Sees(guard));
+        Play.Player.position = guard.transform.position - new Vector3(0.8f, 0, 0);
+        Play.Run("E", "wait 200");
+        Assert.False(guard.Alive);
+        Assert.True(Play.Actions.Alive);
+    }
+
+    [Fact]
     public void AWallBetweenBlocksSightAndADarkHomeRoomShortensIt()
     {
         Enemy guard = GuardInRoomZero();
