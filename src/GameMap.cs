@@ -995,16 +995,16 @@ public class GameMap : MonoBehaviour
                             if (!TutorialLevel)
                             {
                                 p = Random.Range(0, Props.Length);
-                                // Props set against the left wall are shifted so their extent
-                                // stays inside. A wall below shifts the anchor down by the prop's
+                                // Props set against the right wall are shifted so their extent
+                                // stays inside. A wall below shifts the anchor up by the prop's
                                 // depth.
-                                if (MAP[StartPoint + ex + x - sizeX / 2 - 1, StartPoint + ey + y - sizeY / 2, 0] == 2)
+                                if (MAP[StartPoint + ex + x - sizeX / 2 + 1, StartPoint + ey + y - sizeY / 2, 0] == 2)
                                 {
                                     ex -= (int)Props[p].Size.x - 1;
                                 }
                                 if (MAP[StartPoint + ex + x - sizeX / 2, StartPoint + ey + y - sizeY / 2 + 1, 0] == 2)
                                 {
-                                    ey += (int)Props[p].Size.y - 1;
+                                    ey -= (int)Props[p].Size.y - 1;
                                 }
                                 for (int u = 0; u < (int)Props[p].Size.x; u++)
                                 {

@@ -132,7 +132,7 @@ public class GuardTests
         }
         Assert.Equal(2, visited.Count);
 
-        Play.Load("GAME", 14);
+        Play.Load("GAME", 3);
         Play.Run("wait 2");
         Enemy shuttler = Play.All<Enemy>().Single(e => e.EnemyType == 2);
         World_Door[] doors = Play.All<World_Door>().Where(d => !d.State && (d.OwnerRoom == shuttler.OwnerRoom || d.OwnerRoom == shuttler.OwnerRoom - 1)).ToArray();
