@@ -1517,7 +1517,7 @@ public class GameMap : MonoBehaviour
                         px = (Debris[MAP[sx, sy, 2]].Size.x - 1) / 2;
                         pz = (Debris[MAP[sx, sy, 2]].Size.y - 1) / 2;
 
-                        d.transform.position = new Vector3(sx - px, Debris[MAP[sx, sy, 2]].Height, -sy - pz);
+                        d.transform.position = new Vector3(sx + px, Debris[MAP[sx, sy, 2]].Height, -sy - pz);
 
                         d.transform.localScale = new Vector3(Debris[MAP[sx, sy, 2]].Scale.x * Debris[MAP[sx, sy, 2]].Size.x, 1, Debris[MAP[sx, sy, 2]].Scale.y * Debris[MAP[sx, sy, 2]].Size.y);
                         d.GetComponent<Renderer>().material = Material_Transparent;
