@@ -64,7 +64,7 @@ public class World_Lootable : MonoBehaviour
 	{
 		if(Vector3.Distance(transform.position, PlayerObject.transform.position) < 0.95f)
 		{
-			if(!State && !Looting)
+			if(!State && !Looting && timer > 0)
 			{
 				if(Input.GetKeyUp(KeyCode.E) || Input.GetKeyUp(KeyCode.JoystickButton0))
 				{
@@ -91,8 +91,7 @@ public class World_Lootable : MonoBehaviour
 
 		if(Looting)
 		{
-			// timer is never reset, so later looting completes at once and the amount can be added
-			// again.
+			// timer is never reset, so a container is looted only once.
 			if(timer <= 0)
 			{
 				State = true;

@@ -90,6 +90,14 @@ public class WorldTests
             Assert.Contains(messages, m => status.Contains($"bar=\"{m}\""));
             Play.Run("E");
         }
+        // Emptied: coming back once the looting is over finds nothing more.
+        int looted = data.CurrentLockPicks;
+        foreach (World_Lootable loot in Play.All<World_Lootable>())
+        {
+            Play.Player.position = loot.transform.position + new Vector3(0, 0.9f - loot.transform.position.y, 0.8f);
+            Play.Run("wait 30", "E", "E");
+        }
+        Assert.Equal(looted, data.CurrentLockPicks);
     }
 
     /// <summary>A GAME level a second in, with the player put beside its first hiding place.</summary>
@@ -156,5 +164,6 @@ public class WorldTests
         Play.Player.position = camera.transform.position - camera.transform.forward * 1.5f;
         Play.Run("wait 1");
         Assert.Equal(Color.white, material.color);
+
     }
 }
