@@ -44,9 +44,9 @@ public class World_SecurityCamera : MonoBehaviour
 		{
 			if(Direction == 1)
 			{
-				// Euler Y wraps 0 to 360, so limits near the wrap point are compared on raw
-				// angles.
-				if(transform.rotation.eulerAngles.y >= initialRotation.y - Angle)
+				// Euler Y wraps 0 to 360, so the limits are compared on the signed turn from the
+				// initial yaw.
+				if(Mathf.DeltaAngle(initialRotation.y, transform.rotation.eulerAngles.y) >= -Angle)
 				{
 					transform.Rotate(new Vector3(0,-(Time.deltaTime * RotationSpeed)));
 				}
@@ -67,7 +67,7 @@ public class World_SecurityCamera : MonoBehaviour
 			}
 			else
 			{
-				if(transform.rotation.eulerAngles.y <= initialRotation.y + Angle)
+				if(Mathf.DeltaAngle(initialRotation.y, transform.rotation.eulerAngles.y) <= Angle)
 				{
 					transform.Rotate(new Vector3(0,(Time.deltaTime * RotationSpeed)));
 				}

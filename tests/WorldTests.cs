@@ -165,5 +165,18 @@ public class WorldTests
         Play.Run("wait 1");
         Assert.Equal(Color.white, material.color);
 
+        // Aimed at yaw 10, near where Euler y wraps, the sweep still turns back 45 degrees either side.
+        camera.transform.rotation = Quaternion.Euler(camera.initialRotation.x, 10, 0);
+        camera.initialRotation = camera.transform.rotation.eulerAngles;
+        low = 360; high = -360;
+        for (int frame = 0; frame < 600; frame++)
+        {
+            Play.Run("wait 1");
+            float turned = (camera.transform.rotation.eulerAngles.y - 10 + 540) % 360 - 180;
+            low = System.Math.Min(low, turned);
+            high = System.Math.Max(high, turned);
+        }
+        Assert.InRange(low, -46, -44);
+        Assert.InRange(high, 44, 46);
     }
 }

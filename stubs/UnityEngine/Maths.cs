@@ -234,6 +234,9 @@ namespace UnityEngine
 
         public static int Abs(int value) => Math.Abs(value);
 
+        /// <summary>The shortest turn from current to target, in degrees, -180 to 180.</summary>
+        public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
+
         internal static float Clamp(float value, float min, float max) => Math.Max(min, Math.Min(max, value));
 
         internal static float Clamp01(float value) => Clamp(value, 0, 1);
