@@ -98,6 +98,10 @@ public class World_SecurityCamera : MonoBehaviour
 					{
 						gameObject.GetComponent<Renderer>().material.color = Color.blue;
 					}
+					else
+					{
+						gameObject.GetComponent<Renderer>().material.color = Color.white;
+					}
 				}
 			}
 			else
