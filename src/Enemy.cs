@@ -423,12 +423,14 @@ public class Enemy : MonoBehaviour
     IEnumerator SwitchLightOn()
     {
         yield return new WaitForSeconds(0.5f);
-        gM.Rooms[RoomInside].LightSwitch.GetComponent<World_LightSwitch>().State = false;
+        if (Alive)
+            gM.Rooms[RoomInside].LightSwitch.GetComponent<World_LightSwitch>().State = false;
     }
     IEnumerator OpenDoor(World_Door wd)
     {
         yield return new WaitForSeconds(1f);
-        wd.State = true;
+        if (Alive)
+            wd.State = true;
     }
     IEnumerator KillPlayer()
     {

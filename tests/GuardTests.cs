@@ -69,7 +69,7 @@ public class GuardTests
     }
 
     [Fact]
-    public void AGuardTakenDownBeforeItsKillDelayEndsDoesNotKill()
+    public void AGuardTakenDownBeforeItsDelaysEndDoesNotKillRelightOrOpenADoor()
     {
         Enemy guard = GuardInRoomZero();
         Play.Player.position = guard.transform.position + new Vector3(3, 0, 0);
@@ -79,6 +79,36 @@ public class GuardTests
         Play.Run("E", "wait 200");
         Assert.False(guard.Alive);
         Assert.True(Play.Actions.Alive);
+
+        // At its dark room's switch, taken down from the side.
+        guard = GuardInRoomZero();
+        World_LightSwitch light = Play.Map.Rooms[guard.OwnerRoom].LightSwitch.GetComponent<World_LightSwitch>();
+        Vector3 at = new Vector3(light.transform.position.x, 0.9f, light.transform.position.z);
+        Vector3 inward = (Play.Centre(light.OwnerRoom) - at).normalized;
+        Place(guard, at + inward * 0.5f, inward);
+        light.State = true;
+        Play.Player.position = guard.transform.position + new Vector3(inward.z, 0, -inward.x) * 0.85f;
+        Play.Run("wait 1", "E", "wait 60");
+        Assert.False(guard.Alive);
+        Assert.True(light.State);
+
+        // Facing a closed door on its shuttle, taken down from behind.
+        Play.Load("GAME", 3);
+        Play.Run("wait 2");
+        foreach (World_LightSwitch lightSwitch in Play.All<World_LightSwitch>())
+        {
+            lightSwitch.State = false;
+        }
+        Enemy shuttler = Play.All<Enemy>().Single(e => e.EnemyType == 2);
+        World_Door door = Play.All<World_Door>().First(d => !d.State && d.OwnerRoom == shuttler.OwnerRoom);
+        Vector3 away = Play.Centre(door.OwnerRoom) - door.transform.position;
+        away = System.Math.Abs(away.x) > System.Math.Abs(away.z) ? new Vector3(System.Math.Sign(away.x), 0, 0) : new Vector3(0, 0, System.Math.Sign(away.z));
+        shuttler.transform.position = new Vector3(door.transform.position.x, 0.9f, door.transform.position.z) + away * 0.7f;
+        shuttler.transform.rotation = Quaternion.LookRotation(away * -1);
+        Play.Player.position = shuttler.transform.position + away * 0.8f;
+        Play.Run("wait 1", "E", "wait 120");
+        Assert.False(shuttler.Alive);
+        Assert.False(door.State);
     }
 
     [Fact]
