@@ -25,9 +25,9 @@ public class ScreenFade : MonoBehaviour
 	/// Lowers alpha per call from opaque; once it reaches zero it reports true and resets wasSetup
 	/// for the next fade.
 	/// </summary>
-	public void FadeOut(float speed, Color color, out bool boolValue)
+	public void FadeOut(float speed, Color color, out bool fadedOut)
 	{
-		boolValue = false;
+		fadedOut = false;
 
 		UnityEngine.UI.Image Image = gameObject.GetComponent<UnityEngine.UI.Image> ();
 
@@ -44,7 +44,7 @@ public class ScreenFade : MonoBehaviour
 		else
 		{
 			wasSetup = false;
-			boolValue = true;
+			fadedOut = true;
 		}
 
 	}
