@@ -933,7 +933,7 @@ public class GameMap : MonoBehaviour
         int posy = Rooms[room].PosY;
         int sizeX = Rooms[room].SizeX;
         int sizeY = Rooms[room].SizeY;
-        bool broken = false;
+        bool cameraPlaced = false;
 
         for (int x = 0; x < sizeX; x++)
         {
@@ -953,13 +953,13 @@ public class GameMap : MonoBehaviour
                                     // At most one camera per room, rolled at about 12% per inner
                                     // corner. The two tiles beside each inner corner are marked
                                     // -1, so no prop lands there later.
-                                    if (!broken)
+                                    if (!cameraPlaced)
                                     {
                                         if (Random.Range(0, 100) > 87)
                                         {
                                             MAP[StartPoint + posx + x - sizeX / 2, StartPoint + posy + y - sizeY / 2, 0] = 7;
                                             MAP[StartPoint + posx + x - sizeX / 2, StartPoint + posy + y - sizeY / 2, 3] = room;
-                                            broken = true;
+                                            cameraPlaced = true;
                                         }
                                     }
                                     if (x == 1 && y == 1)
