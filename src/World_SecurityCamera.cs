@@ -85,11 +85,11 @@ public class World_SecurityCamera : MonoBehaviour
 				}
 			}
 
-			Vector3 playeNormalized = (PlayerObject.transform.position - transform.position).normalized;
+			Vector3 playerNormalized = (PlayerObject.transform.position - transform.position).normalized;
 			
 			// A dot product above 0.85 means the player is within about 32 degrees of the lens
 			// axis.
-			if(Vector3.Dot(playeNormalized, transform.forward) > 0.85f)
+			if(Vector3.Dot(playerNormalized, transform.forward) > 0.85f)
 			{
 				if(Physics.Linecast(transform.position, PlayerObject.transform.position, out hit))
 				{
