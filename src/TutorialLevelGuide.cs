@@ -12,15 +12,15 @@ public class Message
 
 public class TutorialLevelGuide : MonoBehaviour 
 {
+	/// <summary>
+	/// Messages is indexed by the room number from ObjectInside, so it needs an entry for every
+	/// room.
+	/// </summary>
 	public Message[] Messages;
 
 	#region Private Fields
 	int CurrentRoom, RoomAt;
 	int CurrentPart, CurrentMessage;
-	/// <summary>
-	/// Messages is indexed by the room number from ObjectInside, so it needs an entry for every
-	/// room.
-	/// </summary>
 	string Message;
 
 	GameObject PlayerObject;
