@@ -669,7 +669,8 @@ public class GameMap : MonoBehaviour
                                     }
                                     // Here the owner is stored as i - 1, the previous room, while
                                     // the light switch below stores the 1-based neighbour value.
-                                    // Both end up meaning the previous room.
+                                    // Read as a room index, that value is i, the room the switch
+                                    // stands in.
                                     MAP[StartPoint + s, StartPoint + f, 3] = i - 1;
                                     // The door takes the floor texture of the tile just past it,
                                     // so it does not show the zero default.
