@@ -40,7 +40,7 @@ public class MenuTests
     public void QuitEndsTheProgram()
     {
         Play.Load("MENU");
-        Assert.Equal("quit\n", Play.Run("click Quit").Replace("\r", ""));
+        Assert.Equal("quit\n", Play.Run("click Quit"));
         Assert.True(EngineHost.QuitCalled);
     }
 
@@ -48,7 +48,6 @@ public class MenuTests
     public void AnUnknownLineIsAnsweredAndTheNextCommandStillRuns()
     {
         Play.Load("MENU");
-        string output = Play.Run("foo", "wait 2");
-        Assert.StartsWith("unknown command: foo\nscene=MENU", output.Replace("\r", ""));
+        Assert.StartsWith("unknown command: foo\nscene=MENU", Play.Run("foo", "wait 2"));
     }
 }
